@@ -97,7 +97,8 @@ namespace MelvaVio
             }
             catch { return new FontFamily(fallback); }
         }
-        internal static TextBlock Text(string text, double size, Color color, FontWeight weight)
+        // default(FontWeight) is FontWeights.Normal, so callers may leave the weight out.
+        internal static TextBlock Text(string text, double size, Color color, FontWeight weight = default(FontWeight))
         {
             return new TextBlock
             {

@@ -159,7 +159,7 @@ namespace MelvaVio.YTMusic
                 var confirm = BrandedConfirmDialog.Ask(this, T("Reset Pear Desktop connection", "Restablecer Conexión de Pear Desktop"), T("Remove the saved Pear Desktop authorization from this Streamer.bot installation?", "¿Eliminar la autorización guardada de Pear Desktop\nen esta instalación de Streamer.bot?"), T("Yes, reset", "Sí, restablecer"), T("No", "No"), true, null, null, true);
                 // Any answer other than the primary button, including closing the dialog, counts
                 // as a cancel and leaves the authorization in place.
-                if (confirm != BrandedDialogResult.Primary) { SetTransientNotice(T("Connection reset cancelled.", "Restablecimiento cancelado."), Ui.Yellow); return; }
+                if (confirm != BrandedDialogResult.Yes) { SetTransientNotice(T("Connection reset cancelled.", "Restablecimiento cancelado."), Ui.Yellow); return; }
                 var result = Safe(resetConnectionHandler);
                 ApplyResult(result);
                 // The success notice is shown only when the handler returned a result that reports

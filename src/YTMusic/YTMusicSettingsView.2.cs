@@ -80,8 +80,8 @@ namespace MelvaVio.YTMusic
             AddBlockCard(panel, artistCard, artistButton, true);
             generalTranslations.Add(delegate { artistTitle.Text = T("Blocked Artists", "Artistas Bloqueados"); artistButton.Content = T("Edit", "Editar"); });
             artistButton.Click += delegate { OpenSongManager(true); };
-            // The combo lists two languages, so index 2 never occurs here; changingLanguage stops
-            // the handler from reacting when the selection is set from code.
+            // UpdateLanguage lists three languages, so index 2 is Portuguese; changingLanguage
+            // stops the handler from reacting when the selection is set from code.
             language.SelectionChanged += delegate { if (changingLanguage) { return; } portuguese = language.SelectedIndex == 2; spanish = language.SelectedIndex == 1; UpdateLanguage(); };
             return panel;
         }
@@ -101,7 +101,7 @@ namespace MelvaVio.YTMusic
         {
             // The blocked list is held as newline-separated text; blank lines are dropped, so
             // CR/LF pairs and trailing newlines add no empty ids. This local copy is edited in
-            // place as blocks are committed and is not written back to the field here.
+            // place as blocks are committed, and BlockDialog writes it back to the field each time.
             List<string> ids = new List<string>((artists ? blockedArtists : blockedIds).Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries)); MusicSearchItem[] results = new MusicSearchItem[0];
             Dictionary<string, MusicSearchItem> details = artists ? artistDetails : songDetails;
             Window dialog = new Window { Title = artists ? T("Blocked Artists", "Artistas Bloqueados") : blocksLabel.Text, Owner = this, Width = Math.Min(900, ActualWidth), SizeToContent = SizeToContent.Height, MaxHeight = SystemParameters.WorkArea.Height, MinWidth = 570, MinHeight = 340, WindowStartupLocation = WindowStartupLocation.CenterOwner, Background = Ui.B(Ui.C("#101216")), FontFamily = Ui.BodyFont() };
@@ -130,89 +130,16 @@ namespace MelvaVio.YTMusic
             columnLabels.Children.Add(bansLabel);
             DockPanel.SetDock(columnLabels, Dock.Top);
             body.Children.Insert(body.Children.IndexOf(lists), columnLabels);
-            // Declared first as null so the Remove handlers built in redrawBans can call it; those
-            // handlers check for null before calling.
-            Action redraw = null;
-            Action redrawBans = () =>
-            {
-                // The "none" text tells apart an empty list from a list whose rows are all hidden;
-                // with the current code every id is always listed, so only the empty message
-                // appears.
-                TextBlock none = Ui.Text(ids.Count == 0 ? (artists ? T("No blocked artists.", "No hay artistas bloqueados.") : T("No blocked songs.", "No hay canciones bloqueadas.")) : T("None found.", "No se encontraron."), 12, Ui.Secondary, FontWeights.Normal); none.Margin = new Thickness(0, 8, 0, 0); count.Text = ids.Count + " " + (ids.Count == 1 ? (artists ? T("artist", "artista") : T("song", "canción")) : (artists ? T("artists", "artistas") : T("songs", "canciones")));
-                bans.Children.Clear(); if (ids.Count == 0) { bans.Children.Add(none); return; }
-                foreach (string id in ids)
-                {
-                    // The id leaves the local list only when CommitBlock reports success, so a
-                    // failed change leaves the row shown.
-                    Border row = SongRow(artists, id, artists ? "" : T("Blocked song", "Canción bloqueada"), T("Remove", "Quitar"), Ui.C("#7E97FF"), true, delegate { if (CommitBlock(artists, false, id, null, status)) { ids.Remove(id); if (redraw != null) { redraw(); } } });
-                    bans.Children.Add(row);
-                }
-            };
-            redraw = delegate
-            {
-                // Scores are kept in arrays parallel to results and looked up by Array.IndexOf, so
-                // each result must appear once; a repeated item would read the first copy's score.
-                string term = filter.Text.Trim(); int[] scores = new int[results.Length]; int?[] firstKeywords = new int?[results.Length]; int?[] firstWords = new int?[results.Length]; string[] words = term.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                bool[] artistFilter = new bool[results.Length];
-                for (int i = 0; i < results.Length; i++)
-                {
-                    var item = results[i];
-                    // Artist results skip scoring entirely; they are kept only when the title
-                    // contains the whole trimmed filter, ignoring case in the current culture.
-                    artistFilter[i] = artists && item.Title.IndexOf(filter.Text.Trim(), StringComparison.CurrentCultureIgnoreCase) >= 0;
-                    // With an empty filter nothing is scored; the arrays stay zero and null and
-                    // the unfiltered result order is used.
-                    if (term.Length == 0 || (artists && artistFilter[i])) { continue; }
-                    string haystack = CatalogText(item.Title + " " + item.Artist + " " + item.Album);
-                    int keywords = 0; int words2 = 0; int first = 0;
-                    foreach (string word in words)
-                    {
-                        // Both the haystack and each word go through CatalogText before an ordinal
-                        // search, so any normalising it does applies to both sides. A word counts
-                        // as a keyword only when it starts the text or follows whitespace.
-                        int position = haystack.IndexOf(CatalogText(word), StringComparison.Ordinal); if (position < 0) { continue; } words2++; first += position; if (position == 0 || char.IsWhiteSpace(haystack[position - 1])) { keywords++; }
-                    }
-                    // Prefix titles rank first, exact matches next, loose
-                    // words and contained terms are the fallback tiers.
-                    scores[i] = keywords * 1000 + (haystack == term ? 120 : 0) + words2 * 70 - first;
-                    // Null here means "no match" and is sorted last through int.MaxValue; a real
-                    // offset sum of 0 stays distinct from no match.
-                    firstKeywords[i] = keywords == 0 ? (int?)null : first; firstWords[i] = words2 == 0 ? (int?)null : first;
-                }
-                // The search list is filtered by the blocked-list filter box, not the catalogue
-                // search box: with no filter text every result shows in arrival order; for artists
-                // only titles containing the filter survive, unranked; for songs only results
-                // where at least one word matched are kept, ordered by score, then by summed
-                // keyword offset, then by summed word offset.
-                MusicSearchItem[] visible = (term.Length == 0 ? results : artists
-                    ? results.Where((item, i) => artistFilter[i]).ToArray()
-                    : results.Where((item, i) => firstWords[i] != null).OrderByDescending(item => scores[Array.IndexOf(results, item)])
-                        .ThenBy(item => firstKeywords[Array.IndexOf(results, item)] ?? int.MaxValue)
-                        .ThenBy(item => firstWords[Array.IndexOf(results, item)] ?? int.MaxValue).ToArray()); matches.Children.Clear(); foreach (var item in visible) { matches.Children.Add(SongRow(artists, item.Id, item.Title, ids.Contains(item.Id) ? T("Blocked", "Bloqueado") : T("Block", "Bloquear"), ids.Contains(item.Id) ? Ui.Secondary : Ui.Red, !ids.Contains(item.Id), delegate { if (CommitBlock(artists, true, item.Id, item.Title, status)) { ids.Add(item.Id); redraw(); } })); }
-                redrawBans();
-            };
-            filter.TextChanged += (s, e) => redraw(); findBlocked.Click += delegate { redraw(); }; filter.KeyDown += delegate (object s, KeyEventArgs e) { if (e.Key == Key.Escape) { filter.Clear(); } };
-            // The searching flag and the disabled button together keep a second Enter or click
-            // from starting an overlapping search while one is running.
-            redraw(); bool searching = false; search.Click += delegate
-            {
-                if (searching) { return; } string term = input.Text.Trim();
-                // Only "empty" and "unsupported" stop the search; any other validation result goes
-                // on to the search.
-                switch (ValidateSearchInput(artists, term))
-                {
-                    case "empty": status.Text = T("Enter a title or YouTube link.", "Escribe un título o pega un enlace de YouTube."); return;
-                    case "unsupported": status.Text = T("Enter a title, not a playlist, channel, or unrelated link.", "Escribe un título; no se admiten listas, canales ni enlaces de otro tipo."); return;
-                }
-                searching = true; search.IsEnabled = false; status.Text = T("Searching YouTube Music…", "Buscando en YouTube Music…");
-                // The continuation runs off the UI thread, so all state and control updates are
-                // marshalled back with Dispatcher.Invoke. A faulted, cancelled or null result
-                // leaves the previous results in place.
-                SearchAsync(term, artists).ContinueWith(task => Dispatcher.Invoke(new Action(delegate { searching = false; search.IsEnabled = true; if (task.IsFaulted || task.IsCanceled || task.Result == null) { status.Text = T("Search is a little unsure right now. Wait a few seconds before trying again.", "La búsqueda no responde ahora mismo. Espera unos segundos y vuelve a intentarlo."); return; } results = task.Result; if (results.Length == 0) { status.Text = artists ? T("No matching artists found.", "No se encontraron artistas.") : T("No matching songs found.", "No se encontraron canciones."); }
-                    else { status.Text = artists ? T("Found ", "Se encontraron ") + results.Length + (results.Length == 1 ? T(" artist.", " artista.") : T(" artists.", " artistas.")) : T("Found ", "Se encontraron ") + results.Length + (results.Length == 1 ? T(" song.", " canción.") : T(" songs.", " canciones.")); foreach (var r in results) { if (details.ContainsKey(r.Id)) { details.Remove(r.Id); } details[r.Id] = r; } PruneDetails(details, results, ids); } redraw(); }))); };
-            // Enter raises the same Click as the button so both paths pass through the searching
-            // guard.
-            input.KeyDown += delegate (object s, KeyEventArgs e) { if (e.Key == Key.Enter) { search.RaiseEvent(new RoutedEventArgs(Button.ClickEvent)); } };
+            // BlockDialog holds the dialog's state and handlers; each committed block or unblock is
+            // written back to the view's lists.
+            BlockDialog block = new BlockDialog { ids = ids, results = results, details = details, dialog = dialog, input = input, search = search, status = status, count = count,
+                matches = matches, filter = filter, findBlocked = findBlocked, bans = bans, view = this, artists = artists };
+            block.redraw = block.RedrawMatches; block.redrawBans = block.RedrawBans;
+            search.Click += block.SearchClicked; input.KeyDown += block.InputKeyDown;
+            filter.TextChanged += block.FilterChanged; filter.KeyDown += block.FilterKeyDown; findBlocked.Click += block.FindBlockedClicked;
+            // There is no refresh button: once loaded, the dialog focuses the search box and reloads both lists.
+            dialog.Loaded += block.RefreshClicked;
+            block.redraw();
             dialog.Loaded += delegate { PulseSearch(search); };
             dialog.ShowDialog();
         }
@@ -308,6 +235,7 @@ namespace MelvaVio.YTMusic
         Border SongRow(bool artists, string id, string name, string action, Color color, bool enabled, Action clicked)
         {
             DockPanel row = new DockPanel();
+            CatalogEntry entry = new CatalogEntry { view = this, artists = artists, id = id, clicked = clicked };
             if (enabled)
             {
                 // Amber rows use the console button style; every other colour gets a plain
@@ -319,7 +247,7 @@ namespace MelvaVio.YTMusic
                 button.FontSize = 12;
                 button.Margin = new Thickness(10, 0, 10, 0);
                 button.Height = 34; button.VerticalAlignment = VerticalAlignment.Center;
-                button.Click += delegate { clicked(); };
+                button.Click += entry.LinkClicked;
                 DockPanel.SetDock(button, Dock.Right); row.Children.Add(button);
             }
             else
@@ -334,6 +262,7 @@ namespace MelvaVio.YTMusic
             // their title rather than the raw id.
             MusicSearchItem detail; (artists ? artistDetails : songDetails).TryGetValue(id, out detail);
             if (detail != null) { name = detail.Title; }
+            entry.detail = detail;
             string artwork = detail == null ? null : detail.Artwork;
             // A song with no cached artwork still gets a thumbnail when the id has the
             // 11-character video id shape.
@@ -353,10 +282,11 @@ namespace MelvaVio.YTMusic
                 Border cover = new Border { CornerRadius = new CornerRadius(7), Width = 48, Height = 48, Margin = new Thickness(0, 0, 10, 0), Background = new ImageBrush(image) { Stretch = Stretch.UniformToFill, AlignmentX = AlignmentX.Center, AlignmentY = AlignmentY.Center } };
                 row.Children.Add(cover);
             }
-            StackPanel text = new StackPanel { VerticalAlignment = VerticalAlignment.Center }; var title = Ui.Text(name, 14, Ui.Foreground, FontWeights.SemiBold); title.TextWrapping = TextWrapping.NoWrap; title.TextTrimming = TextTrimming.CharacterEllipsis;
+            StackPanel text = new StackPanel { VerticalAlignment = VerticalAlignment.Center }; var title = Ui.Text(name, 14, Ui.Foreground, FontWeights.SemiBold); title.TextWrapping = TextWrapping.NoWrap; title.TextTrimming = TextTrimming.CharacterEllipsis; entry.title = title;
             // Songs always link to the watch page; artists link only when a browse id is known,
             // otherwise the title is plain text.
             string destination = !artists ? "https://music.youtube.com/watch?v=" + Uri.EscapeDataString(id) : detail != null && !string.IsNullOrEmpty(detail.BrowseId) ? "https://music.youtube.com/channel/" + Uri.EscapeDataString(detail.BrowseId) : null;
+            entry.destination = destination;
             if (destination != null)
             {
                 // A plain title link connects named results to their YouTube Music item without adding extra
@@ -365,20 +295,10 @@ namespace MelvaVio.YTMusic
                 ToolTip linkTip = DarkToolTip(); linkTip.Content = T("Open in YouTube Music", "Abrir en YouTube Music");
                 linkTip.Placement = PlacementMode.Mouse; link.ToolTip = linkTip;
                 ScaleTransform titleScale = new ScaleTransform(1, 1); title.RenderTransform = titleScale; title.HorizontalAlignment = System.Windows.HorizontalAlignment.Left; title.RenderTransformOrigin = new Point(.5, .5);
-                Action<double> pressTitle = scale => titleScale.BeginAnimation(ScaleTransform.ScaleXProperty, new DoubleAnimation(scale, TimeSpan.FromMilliseconds(70)));
-                title.PreviewMouseLeftButtonDown += delegate { pressTitle(.95); }; title.PreviewMouseLeftButtonUp += delegate { pressTitle(1); }; title.MouseLeave += delegate { pressTitle(1); }; title.MouseEnter += delegate { pressTitle(1.02); }; title.MouseLeave += delegate { pressTitle(1); };
-                // Each row opens its link at most once; later clicks on the same row do nothing.
-                bool opening = false;
-                link.Click += delegate
-                {
-                    if (!opening)
-                    {
-                        opening = true;
-                        // Failures to launch the browser are ignored so a click can never bring
-                        // the dialog down.
-                        try { Process.Start(destination); } catch (Exception) { }
-                    }
-                };
+                // The link animates the title on press and hover and opens the item in Pear Desktop.
+                CatalogLink catalogLink = new CatalogLink { entry = entry, link = link, titleScale = titleScale }; catalogLink.pressTitle = catalogLink.AnimateTitle;
+                title.PreviewMouseLeftButtonDown += catalogLink.TitleMouseDown; title.PreviewMouseLeftButtonUp += catalogLink.TitleMouseUp; title.MouseLeave += catalogLink.TitleMouseLeave; title.MouseEnter += catalogLink.Highlight; title.MouseLeave += catalogLink.Unhighlight;
+                link.Click += catalogLink.OpenClicked;
                 title.Inlines.Clear(); title.Inlines.Add(link);
             }
             text.Children.Add(title);

@@ -346,17 +346,18 @@ namespace MelvaVio.YTMusic
             TextBlock setupIntro = GeneralHint(), customIntro = GeneralHint(), locationIntro = GeneralHint();
             setupIntro.Foreground = status.Foreground = System.Windows.Media.Brushes.White;
             setupIntro.FontSize = status.FontSize = 16; status.FontStyle = FontStyles.Normal;
-            generalTranslations.Add(Translate);
+            Button supported = ConsoleButton(false, false);
+            CompatibilitySection section = new CompatibilitySection { panel = panel, status = status, action = action, releases = releases, choose = choose,
+                intro = setupIntro, custom = customIntro, locate = locationIntro, supported = supported, folder = PearInstallation.Folder(), view = this };
+            section.refresh = section.ShowStatus;
+            generalTranslations.Add(section.UpdateTips);
             panel.Children.Add(setupIntro);
             intro.Margin = new Thickness(0, 6, 0, 16); panel.Children.Add(intro);
-            Button supported = ConsoleButton(false, false);
-            // The Replace calls only change the English text, giving "Supported Pear Versions";
-            // the Spanish replacement swaps a word for itself.
-            generalTranslations.Add(() => supported.Content = T("Supported Pear versions", "Versiones Compatibles de Pear").Replace("versions", "Versions").Replace("Versiones", "Versiones"));
+            generalTranslations.Add(section.UpdateSupported);
             supported.Click += (sender, arguments) => CompatibilityNotice(
                 T("Supported Pear versions", "Versiones Compatibles de Pear"), null, null, null, null);
-            // step is an empty action, so the numbered step texts passed to it are never shown.
-            Action<string, string> step = (en, es) => { };
+            // Each step adds a guide and its numbered label to the panel.
+            Action<string, string> step = section.AddStep;
             step("1. Check compatibility", "1. Comprueba la compatibilidad");
             status.Margin = new Thickness(0, 6, 0, 7); panel.Children.Add(status);
             foreach (Button button in new Button[] { action, supported, choose, openPearFolder }) {
@@ -374,77 +375,13 @@ namespace MelvaVio.YTMusic
             foreach (FrameworkElement element in panel.Children) element.Margin = new Thickness(0, element == setupIntro ? 0 : 12, 0, 0);
             foreach (Button button in new Button[] { action, supported }) button.Margin = new Thickness(0, 0, 10, 0);
             page.Children.Add(panel);
-            // folder and mode are captured by the handlers below, so a folder picked in the dialog
-            // or one set by refresh is what the action button uses next.
-            string folder = PearInstallation.Folder(); string mode = "";
-            Action refresh = () => {
-                PearCompatibility value = PearInstallation.Compatibility(folder);
-                // custom is computed but not read afterward.
-                bool custom = !string.Equals(value.Candidate, PearInstallation.AutomaticCandidate(), StringComparison.OrdinalIgnoreCase);
-                if (!value.Found) {
-                    status.FontStyle = FontStyles.Normal;
-                    status.Text = T("Pear Desktop was not found automatically. If it is installed in another location, browse to that location and check it again.",
-                        "No se encontró Pear Desktop automáticamente. Si está instalado en otro lugar, busca esa ubicación y comprueba de nuevo.");
-                    action.Content = T("Check compatibility", "Comprueba la compatibilidad");
-                    mode = "check-automatic";
-                }
-                else {
-                    status.FontStyle = FontStyles.Normal;
-                    if (string.Equals(value.Status, "supported", StringComparison.OrdinalIgnoreCase)) {
-                        status.Text = T("This Pear Desktop version is supported.", "Esta versión de Pear Desktop es compatible.");
-                        action.Content = T("Check again", "Comprueba de nuevo");
-                        mode = "check";
-                    } else {
-                        // Any found status other than "supported" is shown as not validated yet.
-                        // Only "blocked" switches to the in-place updater and retargets folder to
-                        // ValidatedInstallation; every other status offers the installer.
-                        status.Text = T("Version " + value.Version + " is not validated yet. The last validated version is " + value.ValidatedVersion + ".",
-                            "La versión " + value.Version + " aún no está validada. La última validada es " + value.ValidatedVersion + ".");
-                        if (string.Equals(value.Status, "blocked", StringComparison.OrdinalIgnoreCase)) {
-                            action.Content = T("Download last supported version", "Descargar ultima version compatible");
-                            mode = "download"; folder = value.ValidatedInstallation;
-                        } else {
-                            action.Content = T("Download the validated installer", "Descargar el instalador validado");
-                            mode = "installer";
-                        }
-                    }
-                }
-            };
             // refresh is added to generalTranslations, so the status text and mode are recomputed
             // whenever the language changes.
-            generalTranslations.Add(refresh);
-            choose.Click += (sender, arguments) => { OpenFileDialog dialog = new OpenFileDialog { InitialDirectory = folder, Filter = "Pear Desktop|*.exe" };
-                // Only a pick whose parent directory exists replaces folder; cancelling the dialog
-                // keeps the current one.
-                if (dialog.ShowDialog(this) == true && Directory.Exists(Path.GetDirectoryName(dialog.FileName)))
-                    folder = Path.GetDirectoryName(dialog.FileName); };
-            action.Click += (sender, arguments) => {
-                if (mode == "download") {
-                    // The updater runs only for an existing folder that
-                    // PearInstallation.UpdateFolder accepts; otherwise a notice offers the
-                    // releases page and the method returns.
-                    if (string.IsNullOrWhiteSpace(folder) || !Directory.Exists(folder) || !PearInstallation.UpdateFolder(folder)) {
-                        CompatibilityNotice(
-                            T("Could not download here", "No se pudo descargar aquí"),
-                            T("Open the securely detected installation folder first and try again there. If automatic detection still fails, download the installer below.", "A la izquierda, haz clic en «Abrir carpeta de Pear Desktop» y prueba la ejecutable del actualizador allí mismo. Si la detección automática sigue sin funcionar, baja el instalador automático debajo."),
-                            T("Download installer", "Desde aquí"),
-                            "https://github.com/pear-devs/pear-desktop/releases/latest", null); return;
-                    }
-                    status.Text = T("Opening the installation-folder updater.", "Abriendo el actualizador de la carpeta de instalación.");
-                    // The updater is launched from inside the installation folder, with that
-                    // folder as the working directory and "-unelevate" passed as its argument. A
-                    // launch failure is shown in the status text rather than thrown.
-                    try { Process.Start(new ProcessStartInfo(Path.Combine(folder, "pear-desktop-updater.exe")) { UseShellExecute = true, Arguments = "-unelevate", WorkingDirectory = folder }); }
-                    catch { status.Text = T("Could not open the updater. Open the installation folder and try there.", "No se pudo abrir el actualizador. Abre la carpeta de instalación y prueba desde allí."); }
-                }
-                else if (mode == "installer") {
-                    ProcessStartInfo pearInstaller = new ProcessStartInfo("https://github.com/pear-devs/pear-desktop/releases/download/v3.11.4/pear-desktop-3.11.4-installer.exe") { UseShellExecute = true };
-                    Process.Start(pearInstaller);
-                }
-                else if (mode == "check-automatic") UpdateCompatibilityPanel(status, action, releases, true);
-                else UpdateCompatibilityPanel(status, action, null, true); };
+            generalTranslations.Add(section.refresh);
+            choose.Click += section.ChooseInstallation;
+            action.Click += section.Compatibility;
             // Each time the panel becomes visible, compatibility is checked again.
-            panel.IsVisibleChanged += (sender, arguments) => { if ((bool)arguments.NewValue == true) UpdateCompatibilityPanel(status, action, releases, true); };
+            panel.IsVisibleChanged += section.PanelVisibilityChanged;
         }
     }
 }

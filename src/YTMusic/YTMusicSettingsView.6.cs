@@ -110,8 +110,8 @@ internal sealed partial class YTMusicSettingsView : Window
     {
         // While a connection is verified, this button acts as reset. The reset runs on the thread
         // pool, and any exception it throws becomes a failed result through Safe.
-        if (hasVerifiedConnection) ApplyResult(await Task.Run(() => Safe(PearAuthorization.Reset)));
-        else { SetConnectionState(null, T("Connecting…", "Conectando…")); ApplyResult(await SettingsLauncher.ConnectYTMusicAsync(fileName, directory)); }
+        if (hasVerifiedConnection) ApplyResult(await Task.Run(() => Safe(resetConnectionHandler)));
+        else TestConnection(sender, e);
     }
 
     private SettingsOperationResult Safe(Func<SettingsOperationResult> operation)

@@ -471,7 +471,7 @@ namespace MelvaVio.YTMusic
                         {
                             BrandedDialogResult dialogResult = BrandedConfirmDialog.Ask(entry.view, entry.view.T("Artist Profile", "Perfil del Artista"), entry.view.T("Opening an artist in Pear requires compatibility", "Abrir un Artista en Pear requiere Compatibilidad"), entry.view.T("Open", "Abrir"), entry.view.T("Cancel", "Cancelar"), true, entry.view.T("Apply compatibility", "Aplicar Compatibilidad"), entry.view.T("Open the artist in your browser?", "¿Quieres abrir su ficha en el Navegador?"), true);
                             // A cancel result does nothing. Open falls back to the browser page.
-                            if (dialogResult == BrandedDialogResult.Open)
+                            if (dialogResult == BrandedDialogResult.Yes)
                             {
                                 YTMusicSettingsView.OpenUrl(entry.destination);
                             }
