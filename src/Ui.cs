@@ -199,8 +199,9 @@ namespace MelvaVio
             box.Template = (ControlTemplate)XamlReader.Parse("<ControlTemplate xmlns='http://schemas.microsoft.com/winfx/2006/xaml/presentation' xmlns:x='http://schemas.microsoft.com/winfx/2006/xaml' TargetType='{x:Type CheckBox}'>\r\n              <StackPanel Orientation='Horizontal' Background='Transparent'>\r\n                <Border Name='track' Width='42' Height='22' CornerRadius='11' Background='#505050'>\r\n                  <Ellipse Name='knob' Width='16' Height='16' Fill='White' HorizontalAlignment='Left' Margin='3,0,0,0'/>\r\n                </Border>\r\n                <ContentPresenter VerticalAlignment='Center' Margin='12,0,0,0'/>\r\n              </StackPanel></ControlTemplate>");
             Action<bool> paint = animate =>
             {
-                // Template parts exist only after the template is applied, hence the null check
-                // and the first call from Loaded.
+                // A collapsed page is not measured, so the template may not be applied on Loaded;
+                // applying it first makes the parts exist. A template without them is skipped.
+                box.ApplyTemplate();
                 var track = box.Template.FindName("track", box) as Border;
                 var knob = box.Template.FindName("knob", box) as Ellipse;
                 if (track == null || knob == null) return;

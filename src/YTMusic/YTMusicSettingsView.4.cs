@@ -230,9 +230,9 @@ namespace MelvaVio.YTMusic {
             DockPanel row=new DockPanel{Margin=new Thickness(0,16,22,0),HorizontalAlignment=HorizontalAlignment.Stretch};
             Button resetField=ResetIconButton(); resetField.Margin=new Thickness(8,0,0,0);resetField.VerticalAlignment=VerticalAlignment.Center;resetField.MinWidth=32;resetField.Width=32;resetField.Height=32;DockPanel.SetDock(resetField,Dock.Right);row.Children.Add(resetField);
             TextBox box=ConsoleInput(value,true); box.MinHeight=44;box.VerticalScrollBarVisibility=ScrollBarVisibility.Disabled;box.Padding=new Thickness(6,3,6,3);box.FontSize=16;
-            // The content host exists only once the template is applied, so centring is done on
+            // The content host exists only once the template is applied, so it is applied first on
             // Loaded; a template without PART_ContentHost is skipped.
-            box.Loaded+=(s,e)=>{ ScrollViewer sv=box.Template.FindName("PART_ContentHost",box) as ScrollViewer; if(sv!=null)sv.VerticalAlignment=VerticalAlignment.Center; };
+            box.Loaded+=(s,e)=>{ box.ApplyTemplate(); ScrollViewer sv=box.Template.FindName("PART_ContentHost",box) as ScrollViewer; if(sv!=null)sv.VerticalAlignment=VerticalAlignment.Center; };
             row.Children.Add(FocusEditor(box)); content.Children.Add(row);
             // Both language defaults are captured once here, when the card is built, and the
             // update closure compares against these copies later.
