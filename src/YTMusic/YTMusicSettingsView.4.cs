@@ -234,13 +234,13 @@ namespace MelvaVio.YTMusic {
             // Loaded; a template without PART_ContentHost is skipped.
             box.Loaded+=(s,e)=>{ box.ApplyTemplate(); ScrollViewer sv=box.Template.FindName("PART_ContentHost",box) as ScrollViewer; if(sv!=null)sv.VerticalAlignment=VerticalAlignment.Center; };
             row.Children.Add(FocusEditor(box)); content.Children.Add(row);
-            // Both language defaults are captured once here, when the card is built, and the
+            // The three language defaults are captured once here, when the card is built, and the
             // update closure compares against these copies later.
-            string english=standard(YTMusicSettingsModel.Defaults("en")),spanishDefault=standard(YTMusicSettingsModel.Defaults("es"));
-            // Runs on every language change. A box holding the English or the Spanish default is
-            // swapped to the default for the active language; any other text is a streamer's edit
-            // and is left alone.
-            Action update=()=>{ string c=box.Text; bool unchanged=c==english || c==spanishDefault;
+            string english=standard(YTMusicSettingsModel.Defaults("en")),spanishDefault=standard(YTMusicSettingsModel.Defaults("es")),portugueseDefault=standard(YTMusicSettingsModel.Defaults("pt"));
+            // Runs on every language change. A box holding the English, Spanish or Portuguese
+            // default is swapped to the default for the active language; any other text is a
+            // streamer's edit and is left alone.
+            Action update=()=>{ string c=box.Text; bool unchanged=c==english || c==spanishDefault || c==portugueseDefault;
                 // Older built-in defaults are also treated as untouched text: a "-" default or the
                 // "Now playing %song%, requested" default also accepts the short "Now playing:
                 // %song%" form in either language, so those fields follow a language switch.
@@ -249,7 +249,7 @@ namespace MelvaVio.YTMusic {
                 // so it is replaced by the current default on the next language change instead of
                 // being kept as custom text.
                 if(english.StartsWith("%user%, you already have")) unchanged |= c=="Queue limit reached (%limit% per person)." || c=="Límite de solicitudes alcanzado (%limit% por persona).";
-                if(unchanged) box.Text=spanish?spanishDefault:english; }; generalTranslations.Add(update);
+                if(unchanged) box.Text=standard(YTMusicSettingsModel.Defaults(LanguageCode)); }; generalTranslations.Add(update);
             // Reset always uses the current language's default, not the language the text was last
             // shown in.
             resetField.Click+=(_,__)=>{box.Text=standard(YTMusicSettingsModel.Defaults(LanguageCode));};

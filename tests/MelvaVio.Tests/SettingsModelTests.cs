@@ -1,3 +1,4 @@
+using System.Linq;
 using MelvaVio.YTMusic;
 using Xunit;
 
@@ -15,6 +16,15 @@ namespace MelvaVio.Tests
             var defaults = YTMusicSettingsModel.Defaults(code);
             Assert.Equal(language, defaults.Language);
             Assert.Equal(resumed, defaults.Messages["Playing"]);
+        }
+
+        [Fact]
+        public void EveryLanguageHasADefaultForEachResponse()
+        {
+            // Each response card looks up its key in all three languages' defaults when it is built.
+            var english = YTMusicSettingsModel.Defaults("en").Messages.Keys;
+            foreach (var code in new[] { "es", "pt" })
+                Assert.Equal(english.OrderBy(k => k), YTMusicSettingsModel.Defaults(code).Messages.Keys.OrderBy(k => k));
         }
 
         [Fact]
