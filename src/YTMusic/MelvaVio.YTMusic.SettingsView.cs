@@ -70,9 +70,9 @@ namespace MelvaVio.YTMusic
                 var elapsed = stopwatch.Elapsed.TotalSeconds; stopwatch.Restart();
                 var delta = Mouse.GetPosition(viewer).Y - origin;
                 // Speed grows with the square of the distance from the anchor, with a 5-pixel dead
-                // zone where the factor is zero or negative, and the factor is capped at 72. At 20
+                // zone where the factor is zero, and the factor is capped at 72. At 20
                 // px below the anchor the factor is 15, so velocity is 20 × 15 × 0.036 = 10.8.
-                var velocity = delta * Math.Max(-72, Math.Min(72, Math.Abs(delta) - 5)) * 0.036;
+                var velocity = delta * Math.Max(0, Math.Min(72, Math.Abs(delta) - 5)) * 0.036;
                 // Velocity is scaled by elapsed frame time against a 60 fps baseline, so scroll
                 // speed does not depend on the render rate. Moving the mouse below the anchor
                 // makes the delta positive and lowers the offset, so the content scrolls up. The
@@ -95,14 +95,16 @@ namespace MelvaVio.YTMusic
                 // open it during auto-scroll.
                 origin = e.GetPosition(viewer).Y; viewer.Cursor = System.Windows.Input.Cursors.ScrollAll; ContextMenuService.SetIsEnabled(viewer, false); viewer.CaptureMouse(); stopwatch.Restart(); CompositionTarget.Rendering += frame; e.Handled = true;
             };
-            // Moving more than 5 pixels from the anchor while the button is held turns the gesture
-            // into a hold-to-scroll. Releasing the button then ends it instead of latching.
-            viewer.PreviewMouseMove += (_, e) => { if (viewer.IsMouseCaptured && ((e.GetPosition(viewer) - new Point(0, origin)).Length > 5)) dragged = true; };
+            // Moving more than 5 pixels above or below the anchor while the button is held turns the
+            // gesture into a hold-to-scroll. Releasing the button then ends it instead of latching.
+            viewer.PreviewMouseMove += (_, e) => { if (viewer.IsMouseCaptured && Math.Abs(e.GetPosition(viewer).Y - origin) > 5) dragged = true; };
             viewer.PreviewMouseUp += (_, e) =>
             {
-                // A release after a drag is not handled here, so auto-scroll continues until
-                // capture is lost.
-                if (e.ChangedButton != MouseButton.Middle || dragged) return;
+                // Only a release that ends a press which started auto-scroll counts, so the release
+                // of the press that ended a latch passes through. A release after a drag ends
+                // auto-scroll: releasing capture stops it through LostMouseCapture.
+                if (e.ChangedButton != MouseButton.Middle || !viewer.IsMouseCaptured) return;
+                if (dragged) { ContextMenuService.SetIsEnabled(viewer, true); viewer.ReleaseMouseCapture(); e.Handled = true; return; }
                 // A click without a drag latches, so auto-scroll continues after release until the
                 // next middle press.
                 latched = true; e.Handled = true;

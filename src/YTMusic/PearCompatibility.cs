@@ -96,8 +96,9 @@ namespace MelvaVio.YTMusic {
             var processes = Process.GetProcessesByName("YouTube Music");
             // Any running player process aborts with Running before the file is touched.
             foreach (var process in processes)
-                using (process)
-                    throw new CompatibilityException(CompatibilityProblem.Running);
+                process.Dispose();
+            if (processes.Length > 0)
+                throw new CompatibilityException(CompatibilityProblem.Running);
             // A named mutex lets only one change run at a time; a zero wait fails at once with
             // Busy, and an abandoned mutex is treated as acquired.
             using (var mutex = new Mutex(false, "Local\\SGPearCompatibility3121")) {

@@ -294,7 +294,7 @@ internal sealed partial class YTMusicSettingsView : Window
         {
             if (message == "Guardado") return "Saved";
             if (message == "Conectado a Pear Desktop") return "Connected to Pear Desktop";
-            if (message == "Autorización de Pear eliminada" || message == "Autorización de Pear Desktop eliminada") return "Pear Desktop authorization removed";
+            if (message == "Autorización de Pear eliminada" || string.Equals(message, "Autorización de Pear Desktop eliminada", StringComparison.OrdinalIgnoreCase)) return "Pear Desktop authorization removed";
             if (message == "La autorización de Pear no está configurada" || message == "La autorización de Pear Desktop no está configurada") return "Pear Desktop authorization is not configured";
             return message;
         }

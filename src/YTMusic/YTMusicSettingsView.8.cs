@@ -315,7 +315,9 @@ namespace MelvaVio.YTMusic
                                 '\r',
                                 '\n'
                             }, StringSplitOptions.RemoveEmptyEntries));
-                            redrawBans();
+                            // The results are redrawn too, so their block state follows the
+                            // reloaded list; redraw also redraws the blocked list.
+                            redraw();
                         }
                     }
                     catch (Exception)
@@ -505,7 +507,7 @@ namespace MelvaVio.YTMusic
                         // The executable is started directly with the protocol text as its
                         // argument, not through the shell.
                         startInfo.UseShellExecute = false;
-                        Process.Start(startInfo);
+                        Process.Start(startInfo)?.Dispose();
                         return;
                     }
                     if (entry.view.blockSource.PlayCatalogSong == null)
