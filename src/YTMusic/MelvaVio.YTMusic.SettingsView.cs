@@ -104,14 +104,15 @@ namespace MelvaVio.YTMusic
                 // of the press that ended a latch passes through. A release after a drag ends
                 // auto-scroll: releasing capture stops it through LostMouseCapture.
                 if (e.ChangedButton != MouseButton.Middle || !viewer.IsMouseCaptured) return;
-                if (dragged) { ContextMenuService.SetIsEnabled(viewer, true); viewer.ReleaseMouseCapture(); e.Handled = true; return; }
+                if (dragged) { viewer.ReleaseMouseCapture(); e.Handled = true; return; }
                 // A click without a drag latches, so auto-scroll continues after release until the
                 // next middle press.
                 latched = true; e.Handled = true;
             };
-            // Any loss of capture ends auto-scroll and clears the latch. The cursor is restored
-            // only while it still shows the scroll cursor, so a cursor set by other code is kept.
-            viewer.LostMouseCapture += (_, e) => { stop(); if (viewer.Cursor == System.Windows.Input.Cursors.ScrollAll) viewer.Cursor = previousCursor; latched = false; };
+            // Any loss of capture ends auto-scroll, turns the context menu back on and clears the
+            // latch. The cursor is restored only while it still shows the scroll cursor, so a
+            // cursor set by other code is kept.
+            viewer.LostMouseCapture += (_, e) => { stop(); ContextMenuService.SetIsEnabled(viewer, true); if (viewer.Cursor == System.Windows.Input.Cursors.ScrollAll) viewer.Cursor = previousCursor; latched = false; };
             // Unloading detaches the per-frame handler so that Rendering stops calling into a
             // viewer that is no longer shown.
             viewer.Unloaded += (_, e) => { stop(); viewer.Cursor = previousCursor; };
