@@ -84,8 +84,8 @@ namespace MelvaVio
             return bar;
         }
 
-        [DllImport("user32.dll", EntryPoint = "GetWindowLongW")] private static extern int GetWindowStyle(IntPtr hwnd, int index);
-        [DllImport("user32.dll", EntryPoint = "SetWindowLongW")] private static extern int SetWindowStyle(IntPtr hwnd, int index, int value);
+        [DllImport("user32.dll", EntryPoint = "GetWindowLongW")] private static extern int GetWindowLong(IntPtr hwnd, int index);
+        [DllImport("user32.dll", EntryPoint = "SetWindowLongW")] private static extern int SetWindowLong(IntPtr hwnd, int index, int value);
         [DllImport("user32.dll")] private static extern bool SetLayeredWindowAttributes(IntPtr hwnd, uint color, byte alpha, uint flags);
         private static readonly DependencyProperty SurfaceOpacity = DependencyProperty.RegisterAttached(
             "SurfaceOpacity", typeof(double), typeof(WindowParts), new PropertyMetadata(1.0, OnSurfaceOpacity));
@@ -100,14 +100,14 @@ namespace MelvaVio
             const int WS_EX_LAYERED = 0x00080000;
             const int LWA_ALPHA = 2;
             // Index -20 is GWL_EXSTYLE.
-            int style = GetWindowStyle(handle, -20);
+            int style = GetWindowLong(handle, -20);
             // Example: 0.5 gives Math.Round(127.5) = 128 under banker's rounding.
             var alpha = (byte)Math.Round(255 * (double)change.NewValue);
-            if ((style & WS_EX_LAYERED) == 0) SetWindowStyle(handle, -20, style | WS_EX_LAYERED);
+            if ((style & WS_EX_LAYERED) == 0) SetWindowLong(handle, -20, style | WS_EX_LAYERED);
             SetLayeredWindowAttributes(handle, 0, alpha, LWA_ALPHA);
             // At full opacity the layered style is dropped again so the window renders normally;
             // windows with AllowsTransparency keep it.
-            if (alpha == 255 && !window.AllowsTransparency) SetWindowStyle(handle, -20, style & ~WS_EX_LAYERED);
+            if (alpha == 255 && !window.AllowsTransparency) SetWindowLong(handle, -20, style & ~WS_EX_LAYERED);
         }
 
         private static void Fade(Window window, double from, double to, int milliseconds, Action done)

@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
@@ -7,7 +8,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Shapes;
-using ComponentDescriptor = System.ComponentModel.DependencyPropertyDescriptor;
 
 namespace MelvaVio.YTMusic
 {
@@ -207,7 +207,7 @@ namespace MelvaVio.YTMusic
         {
             var scale = new ScaleTransform(1, 1);
             button.RenderTransformOrigin = new Point(.5, .5); button.RenderTransform = scale;
-            var descriptor = ComponentDescriptor.FromProperty(System.Windows.Controls.Primitives.ButtonBase.IsPressedProperty, typeof(Button));
+            var descriptor = DependencyPropertyDescriptor.FromProperty(System.Windows.Controls.Primitives.ButtonBase.IsPressedProperty, typeof(Button));
             // Pressing scales the button to 95% in 75 ms, and releasing returns it to full size in
             // 160 ms.
             EventHandler changed = (_, __) => { var animation = new DoubleAnimation(button.IsPressed ? .95 : 1, TimeSpan.FromMilliseconds(button.IsPressed ? 75 : 160)) { EasingFunction = new QuadraticEase { EasingMode = EasingMode.EaseOut } }; scale.BeginAnimation(ScaleTransform.ScaleXProperty, animation); scale.BeginAnimation(ScaleTransform.ScaleYProperty, animation); };
