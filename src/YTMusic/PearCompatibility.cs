@@ -122,7 +122,7 @@ namespace MelvaVio.YTMusic {
                         while (patch.BaseStream.Position < patch.BaseStream.Length) {
                             int offset = patch.ReadInt32();
                             int length = patch.ReadInt32();
-                            var input = offset == -1 ? (Stream)patch.BaseStream : original;
+                            var input = offset == -1 ? patch.BaseStream : original;
                             if (offset != -1) original.Position = offset;
                             // The length must be positive and fit in what remains of the chosen
                             // source, so a bad record throws rather than reading past the end.

@@ -40,9 +40,6 @@ namespace MelvaVio.YTMusic
             public bool searching;
             public YTMusicSettingsView view;
             public bool artists;
-            public BlockDialog()
-            {
-            }
 
             public void InputDoubleClicked(object sender, MouseButtonEventArgs e)
             {
@@ -62,11 +59,10 @@ namespace MelvaVio.YTMusic
             public void RedrawBans()
             {
                 bans.Children.Clear();
-                string c = filter.Text.Trim();
-                foreach (string d in ids)
+                string query = filter.Text.Trim();
+                foreach (string id in ids)
                 {
                     string name;
-                    string id = d;
                     // Artist entries are always shown by their stored text; a song falls back to
                     // its ID only when no name was recorded for it.
                     if (artists || !view.songNames.TryGetValue(id, out name))
@@ -76,7 +72,7 @@ namespace MelvaVio.YTMusic
                     // An empty filter matches every entry, because IndexOf with an empty string
                     // returns 0. Names use a culture-aware comparison, while IDs use an ordinal
                     // one.
-                    if (name.IndexOf(c, StringComparison.CurrentCultureIgnoreCase) >= 0 || id.IndexOf(c, StringComparison.OrdinalIgnoreCase) >= 0)
+                    if (name.IndexOf(query, StringComparison.CurrentCultureIgnoreCase) >= 0 || id.IndexOf(query, StringComparison.OrdinalIgnoreCase) >= 0)
                     {
                         bans.Children.Add(view.SongRow(artists, id, name, view.T("Unblock", "Desbloquear"), YTMusicSettingsView.Amber, true, delegate
                         {
@@ -115,7 +111,7 @@ namespace MelvaVio.YTMusic
                 }
                 // With no filter the count is the total, for example "3 songs" or "1 artist".
                 count.Text = ids.Count == 0 ? view.T("The list is empty.", "La lista está vacía.") : ids.Count + (artists ? (ids.Count == 1 ? view.T(" artist", " artista") : view.T(" artists", " artistas")) : (ids.Count == 1 ? view.T(" song", " canción") : view.T(" songs", " canciones")));
-                if (c.Length > 0)
+                if (query.Length > 0)
                 {
                     // While filtering, the count shows visible rows against the total, for example
                     // "2 / 7".
@@ -126,19 +122,19 @@ namespace MelvaVio.YTMusic
             public void RedrawMatches()
             {
                 matches.Children.Clear();
-                foreach (MusicSearchItem pair in results)
+                foreach (MusicSearchItem item in results)
                 {
-                    string id = pair.Key;
-                    string name = pair.Title;
+                    string id = item.Key;
+                    string name = item.Title;
                     // Artist keys compare without regard to case, but song IDs must match exactly.
-                    bool c = ids.Exists((string key) => string.Equals(key, id, artists ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal));
+                    bool blocked = ids.Exists((string key) => string.Equals(key, id, artists ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal));
                     // A result that is already blocked gets a "Blocked" label and is passed as not
                     // clickable, so it cannot be added twice.
-                    matches.Children.Add(view.SongRow(artists, id, name, c ? view.T("Blocked", artists ? "Bloqueado" : "Bloqueada") : view.T("Block", "Bloquear"), Ui.Red, !c, delegate
+                    matches.Children.Add(view.SongRow(artists, id, name, blocked ? view.T("Blocked", artists ? "Bloqueado" : "Bloqueada") : view.T("Block", "Bloquear"), Ui.Red, !blocked, delegate
                     {
                         // The name committed for a song carries " - Artist" when an artist is
                         // known, for example "Song - Band".
-                        if (!view.CommitBlock(artists, true, id, string.IsNullOrEmpty(pair.Artist) ? name : name + " - " + pair.Artist, status))
+                        if (!view.CommitBlock(artists, true, id, string.IsNullOrEmpty(item.Artist) ? name : name + " - " + item.Artist, status))
                         {
                             return;
                         }
@@ -149,7 +145,7 @@ namespace MelvaVio.YTMusic
                         }
                         else
                         {
-                            view.songNames[id] = string.IsNullOrEmpty(pair.Artist) ? name : name + " - " + pair.Artist;
+                            view.songNames[id] = string.IsNullOrEmpty(item.Artist) ? name : name + " - " + item.Artist;
                             view.blockedIds = string.Join(Environment.NewLine, ids.ToArray());
                         }
                         status.Foreground = Ui.B(Ui.C("#FFD480"));
@@ -197,7 +193,6 @@ namespace MelvaVio.YTMusic
 
             public async void SearchClicked(object sender, RoutedEventArgs e)
             {
-                Action bg = null;
                 Func<string, Dictionary<string, string>> lookup;
                 string query;
                 {
@@ -212,7 +207,7 @@ namespace MelvaVio.YTMusic
                         status.Text = view.T("Searching…", "Buscando…");
                         try
                         {
-                            lookup = (artists ? view.searchArtists : view.searchSongs);
+                            lookup = artists ? view.searchArtists : view.searchSongs;
                             // Either the combined catalog search or the lookup for this kind must
                             // be set. When both exist, searchCatalog wins.
                             if (lookup == null && view.searchCatalog == null)
@@ -221,19 +216,18 @@ namespace MelvaVio.YTMusic
                             }
                             // The search runs on a worker thread. After the await, the code
                             // continues on the UI thread, so controls can be touched again.
-                            MusicSearchItem[] ok = await System.Threading.Tasks.Task.Run(() => view.searchCatalog != null ? view.searchCatalog(query, artists) : lookup(query).Select(item => new MusicSearchItem { Key = item.Key, Title = item.Value }).ToArray());
-                            results = ok;
+                            results = await Task.Run(() => view.searchCatalog != null ? view.searchCatalog(query, artists) : lookup(query).Select(item => new MusicSearchItem { Key = item.Key, Title = item.Value }).ToArray());
                             // If the dialog was closed during the search, the code stops here
                             // without touching its controls. The searching flag is still reset.
                             if (!dialog.IsVisible)
                             {
                                 return;
                             }
-                            foreach (MusicSearchItem c in results)
+                            foreach (MusicSearchItem item in results)
                             {
                                 // Details build up across searches. A repeated key takes the
                                 // newest item.
-                                details[c.Key] = c;
+                                details[item.Key] = item;
                             }
                             redraw();
                             status.Text = results.Length + (results.Length == 1 ? view.T(" result for ", " resultado para ") : view.T(" results for ", " resultados para ")) + "«" + query + "»";
@@ -244,7 +238,7 @@ namespace MelvaVio.YTMusic
                             {
                                 try
                                 {
-                                    await System.Threading.Tasks.Task.Run(bg ?? (bg = () => view.blockSource.CompleteSongCatalog(results)));
+                                    await Task.Run(() => view.blockSource.CompleteSongCatalog(results));
                                 }
                                 catch (Exception)
                                 {
@@ -256,11 +250,11 @@ namespace MelvaVio.YTMusic
                                 redraw();
                             }
                         }
-                        catch (Exception ex2)
+                        catch (Exception ex)
                         {
                             // The exception is recognised by its type name alone. Any other error
                             // shows its own message.
-                            status.Text = ((ex2.GetType().Name == "HttpRequestException") ? view.T("Could not reach Pear. Open Pear Desktop, enable API Server, then test Connection.", "No se pudo contactar con Pear. Abre Pear Desktop, activa API Server y prueba Conectar.") : ex2.Message);
+                            status.Text = ex.GetType().Name == "HttpRequestException" ? view.T("Could not reach Pear. Open Pear Desktop, enable API Server, then test Connection.", "No se pudo contactar con Pear. Abre Pear Desktop, activa API Server y prueba Conectar.") : ex.Message;
                         }
                         finally
                         {
@@ -284,26 +278,21 @@ namespace MelvaVio.YTMusic
 
             public async void RefreshClicked(object sender, RoutedEventArgs e)
             {
-                Action bg = null;
                 input.Focus();
                 if (view.blockSource.RefreshBlocks != null)
                 {
                     // Both lists are disabled while blocks reload, so no block or unblock can act
                     // on data that is about to be replaced. They are re-enabled in finally.
-                    matches.IsEnabled = (bans.IsEnabled = false);
+                    matches.IsEnabled = bans.IsEnabled = false;
                     try
                     {
-                        if (bg == null)
-                        {
-                            bg = this.RefreshBlocks;
-                        }
-                        await System.Threading.Tasks.Task.Run(bg);
+                        await Task.Run(RefreshBlocks);
                         if (dialog.IsVisible)
                         {
                             // Null lists from the source become empty strings, so the split below
                             // never sees null.
-                            view.blockedIds = (view.blockSource.BlockedVideos ?? "");
-                            view.blockedArtists = (view.blockSource.BlockedArtists ?? "");
+                            view.blockedIds = view.blockSource.BlockedVideos ?? "";
+                            view.blockedArtists = view.blockSource.BlockedArtists ?? "";
                             // The names are copied, so later edits in the view do not change the
                             // source's dictionary.
                             view.songNames = new Dictionary<string, string>(view.blockSource.SongNames);
@@ -326,7 +315,7 @@ namespace MelvaVio.YTMusic
                     }
                     finally
                     {
-                        matches.IsEnabled = (bans.IsEnabled = true);
+                        matches.IsEnabled = bans.IsEnabled = true;
                     }
                 }
             }
@@ -353,10 +342,6 @@ namespace MelvaVio.YTMusic
 
             public Action clicked;
 
-            public CatalogEntry()
-            {
-            }
-
             public void LinkClicked(object sender, RoutedEventArgs e)
             {
                 clicked();
@@ -375,16 +360,12 @@ namespace MelvaVio.YTMusic
 
             public bool opening;
 
-            public CatalogLink()
-            {
-            }
-
             public void AnimateTitle(double target)
             {
                 // The title scales back to normal over 160 ms and shrinks on press over 75 ms.
-                DoubleAnimation c = new DoubleAnimation(target, TimeSpan.FromMilliseconds((double)((target == 1.0) ? 160 : 75)));
-                titleScale.BeginAnimation(ScaleTransform.ScaleXProperty, c);
-                titleScale.BeginAnimation(ScaleTransform.ScaleYProperty, c);
+                DoubleAnimation animation = new DoubleAnimation(target, TimeSpan.FromMilliseconds(target == 1.0 ? 160 : 75));
+                titleScale.BeginAnimation(ScaleTransform.ScaleXProperty, animation);
+                titleScale.BeginAnimation(ScaleTransform.ScaleYProperty, animation);
             }
 
             public void TitleMouseDown(object sender, MouseButtonEventArgs e)
@@ -404,22 +385,16 @@ namespace MelvaVio.YTMusic
 
             public void Highlight(object sender, MouseEventArgs e)
             {
-                TextBlock d = entry.title;
-                Hyperlink link = this.link;
-                SolidColorBrush h = Ui.B(YTMusicSettingsView.Amber);
-                Brush c = h;
-                link.Foreground = h;
-                d.Foreground = c;
+                SolidColorBrush brush = Ui.B(YTMusicSettingsView.Amber);
+                link.Foreground = brush;
+                entry.title.Foreground = brush;
             }
 
             public void Unhighlight(object sender, MouseEventArgs e)
             {
-                TextBlock d = entry.title;
-                Hyperlink link = this.link;
-                SolidColorBrush h = Ui.B(Ui.Foreground);
-                Brush c = h;
-                link.Foreground = h;
-                d.Foreground = c;
+                SolidColorBrush brush = Ui.B(Ui.Foreground);
+                link.Foreground = brush;
+                entry.title.Foreground = brush;
             }
 
             public async void OpenClicked(object sender, RoutedEventArgs e)
@@ -462,14 +437,14 @@ namespace MelvaVio.YTMusic
                     if (entry.artists)
                     {
                         string folder = PearInstallation.Folder();
-                        bool on = await System.Threading.Tasks.Task.Run<bool>(() => PearCompatibility.SupportsArtistNavigation(folder));
+                        bool supported = await Task.Run(() => PearCompatibility.SupportsArtistNavigation(folder));
                         // The compatibility check awaited off the UI thread, so a window closed
                         // meanwhile ends the open silently.
                         if (owner == null || !owner.IsVisible)
                         {
                             return;
                         }
-                        if (!on)
+                        if (!supported)
                         {
                             BrandedDialogResult dialogResult = BrandedConfirmDialog.Ask(entry.view, entry.view.T("Artist Profile", "Perfil del Artista"), entry.view.T("Opening an artist in Pear requires compatibility", "Abrir un Artista en Pear requiere Compatibilidad"), entry.view.T("Open", "Abrir"), entry.view.T("Cancel", "Cancelar"), true, entry.view.T("Apply compatibility", "Aplicar Compatibilidad"), entry.view.T("Open the artist in your browser?", "¿Quieres abrir su ficha en el Navegador?"), true);
                             // A cancel result does nothing. Open falls back to the browser page.
@@ -518,7 +493,7 @@ namespace MelvaVio.YTMusic
                     {
                         // Any failure to play shows the notice telling the user to open Pear and
                         // enable API Server.
-                        await System.Threading.Tasks.Task.Run(() => entry.view.blockSource.PlayCatalogSong(entry.id));
+                        await Task.Run(() => entry.view.blockSource.PlayCatalogSong(entry.id));
                     }
                     catch (Exception)
                     {

@@ -193,7 +193,7 @@ namespace MelvaVio.YTMusic
             AddCompatibilityPanel(page);
             page.Children.Add(Guide());
             GeneralSection(page, "OBS panel", "Panel de OBS");
-            ((Border)(object)page.Children[0]).Padding = new Thickness(0, 0, 0, 8);
+            ((Border)page.Children[0]).Padding = new Thickness(0, 0, 0, 8);
             StackPanel panel = new StackPanel();
             dockIntro = Ui.Text("", 16, Ui.Foreground, System.Windows.FontWeights.Normal);
             panel.Children.Add(dockIntro);
@@ -249,8 +249,8 @@ namespace MelvaVio.YTMusic
             generalTranslations.Add(() => { dockAccess.Text = T("Enable the WebSocket server to use the dock.", "Para usar el dock necesitas Activar el servidor WebSocket"); HighlightLocation(dockAccess, T("Enable", "Activar"), "WebSocket"); authHint.Text = T("If authentication is enabled, enter the server password in the dock settings.", "Si usas autenticación, escribe la contraseña del servidor en los ajustes del dock."); reconnectHint.Text = T("The dock reconnects automatically when Streamer.bot restarts.", "El WebSocket lleva los controles del dock a Streamer.bot y devuelve la canción y la cola. El dock se reconecta al reiniciar Streamer.bot"); });
             // Resets all spacing added above: the first child of each section and of the page gets
             // no top margin and every later child gets 16, overriding earlier margins.
-            foreach (StackPanel section in new StackPanel[] { panel, server }) { section.Margin = new Thickness(0); for (int index = 0; index < section.Children.Count; index++) ((FrameworkElement)(object)section.Children[index]).Margin = new Thickness(0, index == 0 ? 0 : 16, 0, 0); }
-            for (int index = 0; index < page.Children.Count; index++) ((FrameworkElement)(object)page.Children[index]).Margin = new Thickness(0, index == 0 ? 0 : 16, 0, 0);
+            foreach (StackPanel section in new StackPanel[] { panel, server }) { section.Margin = new Thickness(0); for (int index = 0; index < section.Children.Count; index++) ((FrameworkElement)section.Children[index]).Margin = new Thickness(0, index == 0 ? 0 : 16, 0, 0); }
+            for (int index = 0; index < page.Children.Count; index++) ((FrameworkElement)page.Children[index]).Margin = new Thickness(0, index == 0 ? 0 : 16, 0, 0);
             return page;
         }
 
@@ -265,15 +265,13 @@ namespace MelvaVio.YTMusic
             using (DrawingContext dc = group.Open()) {
                 Rect source = new Rect(0, 0, 750, 345);
                 dc.DrawImage(capture, source);
-                Action<int, int, int, int, double> copy = null;
                 // Redraws a region enlarged by factor around its own center. For width 32 and
                 // factor 1.45, the copy is 46.4 px wide and moves 7.2 px to the left.
-                copy = (x, y, width, height, factor) => {
+                Action<int, int, int, int, double> drawBakedIcon = (x, y, width, height, factor) => {
                     CroppedBitmap crop = new CroppedBitmap(capture, new Int32Rect(x, y, width, height));
                     dc.DrawImage(crop, new Rect(x - width * (factor - 1) / 2, y - height * (factor - 1) / 2,
                         width * factor, height * factor));
                 };
-                Action<int, int, int, int, double> drawBakedIcon = copy;
                 // Every push of a transform is matched by a Pop, so later drawing is not shifted.
                 dc.PushTransform(new TranslateTransform(9, 0));
                 drawBakedIcon(137, 60, 159, 37, 1.12);

@@ -246,7 +246,7 @@ namespace MelvaVio.YTMusic
                 button.MinWidth = 102;
                 button.FontSize = 12;
                 button.Margin = new Thickness(10, 0, 10, 0);
-                button.Height = 34; button.VerticalAlignment = VerticalAlignment.Center;
+                button.VerticalAlignment = VerticalAlignment.Center;
                 button.Click += entry.LinkClicked;
                 DockPanel.SetDock(button, Dock.Right); row.Children.Add(button);
             }

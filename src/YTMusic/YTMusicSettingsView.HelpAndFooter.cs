@@ -372,14 +372,13 @@ namespace MelvaVio.YTMusic
             if (pending == dirty) return;
             dirty = pending;
             var glow = save.Effect as DropShadowEffect;
-            var glowProperty = DropShadowEffect.OpacityProperty;
             if (!pending && glow != null)
             {
                 var fade = FadeOut(glow.Opacity, 0);
                 // The glow is removed only if the window is still clean and the same effect is
                 // still attached. A newer pulse started during the 300 ms fade keeps its own glow.
                 fade.Completed += delegate { if (!dirty && save.Effect == glow) save.Effect = null; };
-                glow.BeginAnimation(glowProperty, fade);
+                glow.BeginAnimation(DropShadowEffect.OpacityProperty, fade);
             }
             SetSavePulse(pending);
         }
