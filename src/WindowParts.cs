@@ -36,7 +36,7 @@ namespace MelvaVio
             root.AppendChild(presenter);
             template.VisualTree = root;
             var hover = new Trigger { Property = UIElement.IsMouseOverProperty, Value = true };
-            hover.Setters.Add(new Setter(Border.BackgroundProperty, Ui.B(close ? Ui.C("#642E36") : Ui.C("#292929")), "root"));
+            hover.Setters.Add(new Setter(Border.BackgroundProperty, Ui.B(close ? Ui.C("#642E36") : Ui.Raised2), "root"));
             template.Triggers.Add(hover);
             button.Template = template;
             // The button is returned wrapped by AnimatePress, which supplies the press feedback

@@ -87,7 +87,7 @@ namespace MelvaVio.YTMusic
                 // A second middle press while latched ends auto-scroll. It restores the cursor and
                 // context menu, releases capture and consumes the press so it does not start a new
                 // session.
-                if (latched) { stop(); latched = false; ContextMenuService.SetIsEnabled(viewer, true); var restore = previousCursor; viewer.Cursor = restore; viewer.ReleaseMouseCapture(); e.Handled = true; return; }
+                if (latched) { stop(); latched = false; ContextMenuService.SetIsEnabled(viewer, true); viewer.Cursor = previousCursor; viewer.ReleaseMouseCapture(); e.Handled = true; return; }
                 dragged = false;
                 previousCursor = viewer.Cursor;
                 // Capturing the mouse keeps move and release events arriving even when the pointer

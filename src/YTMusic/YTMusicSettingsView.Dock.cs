@@ -49,7 +49,7 @@ namespace MelvaVio.YTMusic
             input.Padding = new Thickness(6, 1, 6, 1); input.VerticalContentAlignment = VerticalAlignment.Center;
             input.FontSize = 15;
             input.Foreground = System.Windows.Media.Brushes.White;
-            input.BorderBrush = Ui.B(Ui.C("#FFB319"));
+            input.BorderBrush = Ui.B(Amber);
             Grid editor = new Grid();
             editor.Children.Add(input);
             DockPanel.SetDock(editor, Dock.Right); controls.Children.Add(editor);
@@ -62,9 +62,9 @@ namespace MelvaVio.YTMusic
                 measure.Measure(new System.Windows.Size(double.PositiveInfinity, double.PositiveInfinity));
                 // Places the clear button just after the centered text, but no further than 24 px
                 // from the right edge. With width 110 and text 30 px wide: min(86, 70 - 6) = 64.
-                double number = Math.Min(input.Width - 24, (input.Width + measure.DesiredSize.Width) / 2 - 6);
+                double left = Math.Min(input.Width - 24, (input.Width + measure.DesiredSize.Width) / 2 - 6);
                 clear.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
-                clear.Margin = new Thickness(number, 0, 0, 0);
+                clear.Margin = new Thickness(left, 0, 0, 0);
             };
             input.TextChanged += (sender, arguments) => positionClear();
             input.GotKeyboardFocus += (sender, arguments) => {
@@ -79,11 +79,11 @@ namespace MelvaVio.YTMusic
             input.PreviewMouseLeftButtonDown += (sender, e) => { if (!input.IsKeyboardFocusWithin) { e.Handled = true; input.Focus(); input.CaretIndex = input.Text.Length; } };
             // Fallback value for a switchable card that starts off (value 0): 600 when max is
             // 86400, 10 when max is 1000, otherwise 5.
-            int defaultMinutes = max == 86400 ? 600 : max == 1000 ? 10 : 5;
+            int fallback = max == 86400 ? 600 : max == 1000 ? 10 : 5;
             // A positive value is shown as is; otherwise a switchable card (min 0) shows the
             // fallback above and any other card shows min. This text then seeds the slider's
             // starting value.
-            input.Text = (value > 0 ? value : (min == 0 ? defaultMinutes : min)).ToString();
+            input.Text = (value > 0 ? value : (min == 0 ? fallback : min)).ToString();
             Slider slider = new Slider {
                 Minimum = 1, Maximum = max, Value = int.Parse(input.Text), TickFrequency = 1, IsSnapToTickEnabled = false,
                 IsMoveToPointEnabled = true, SmallChange = 1, Margin = new Thickness(0, 0, 12, 0), VerticalAlignment = VerticalAlignment.Center
@@ -137,8 +137,8 @@ namespace MelvaVio.YTMusic
             hint.FontSize = 14;
             hint.Margin = new Thickness(0, 4, 0, 5); hint.FontStyle = System.Windows.FontStyles.Italic;
             content.Children.Add(controls); hint.Margin = new Thickness(0, 16, 0, 0); content.Children.Add(hint);
-            Border row2 = ConsoleRow(content); row2.Padding = new Thickness(16, 16, 0, 16);
-            parent.Children.Add(row2);
+            Border card = ConsoleRow(content); card.Padding = new Thickness(16, 16, 0, 16);
+            parent.Children.Add(card);
             return input;
         }
 

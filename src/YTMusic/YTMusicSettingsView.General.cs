@@ -87,7 +87,7 @@ namespace MelvaVio.YTMusic
         }
         void AddBlockCard(Panel parent, StackPanel panel, Button button, bool artists)
         {
-            TextBlock artistNote = GeneralHint(); artistNote.Margin = new Thickness(0, 11, 0, 0); generalTranslations.Add(delegate { artistNote.Text = artists ? T("Review the artists whose songs cannot be requested.", "Revisa los artistas cuyas canciones no se pueden solicitar.") : T("Find a song to block or allow it again.", "Busca una canción para bloquearla o volver a permitirla."); }); panel.Children.Add(artistNote);
+            TextBlock note = GeneralHint(); note.Margin = new Thickness(0, 11, 0, 0); generalTranslations.Add(delegate { note.Text = artists ? T("Review the artists whose songs cannot be requested.", "Revisa los artistas cuyas canciones no se pueden solicitar.") : T("Find a song to block or allow it again.", "Busca una canción para bloquearla o volver a permitirla."); }); panel.Children.Add(note);
             button.MinWidth = 88; button.Height = 36; button.FontSize = 14; button.Padding = new Thickness(14, 5, 14, 5); Border blockedCard = ConsoleRow(panel); blockedCard.BorderThickness = new Thickness(0);
             parent.Children.Add(blockedCard);
             // Only the song card is followed by the guide, so the guide sits between the two block

@@ -280,27 +280,27 @@ namespace MelvaVio.YTMusic
                 button.FocusVisualStyle = null;
             }
             // The indicator's target offset is the button's index times its height. For example,
-            // index 2 with Height 48 gives 96. This assumes every sidebar button has the same
+            // index 2 with Height 51 gives 102. This assumes every sidebar button has the same
             // Height.
             var parent = (StackPanel)nav[key].Parent;
-            double height = parent.Children.IndexOf(nav[key]) * nav[key].Height;
+            double top = parent.Children.IndexOf(nav[key]) * nav[key].Height;
             // This is read before the animation is removed, so a click during a slide starts the
             // new slide from where the indicator currently is.
             double previousTop = navigationPosition.Y;
             // The running slide is removed so the local Y value set next takes effect.
             // FillBehavior.Stop also falls back to that value when a slide ends.
             navigationPosition.BeginAnimation(TranslateTransform.YProperty, null);
-            navigationPosition.Y = height;
+            navigationPosition.Y = top;
             navigationIndicator.BorderThickness = new Thickness(5, 0, 0, 0);
             // When client-area animation is turned off, or the move is a pixel or less, the
             // indicator jumps and stays visible.
-            if (SystemParameters.ClientAreaAnimation && Math.Abs(previousTop - height) > 1)
+            if (SystemParameters.ClientAreaAnimation && Math.Abs(previousTop - top) > 1)
             {
                 // The indicator bar is hidden while it slides. It reappears only if this page is
                 // still current when the slide finishes, so an older slide cannot show the bar on
                 // a page that was left.
                 navigationIndicator.BorderThickness = new Thickness(0);
-                var slide = new DoubleAnimation(previousTop, height, TimeSpan.FromMilliseconds(320))
+                var slide = new DoubleAnimation(previousTop, top, TimeSpan.FromMilliseconds(320))
                 {
                     EasingFunction = new CubicEase { EasingMode = EasingMode.EaseOut },
                     FillBehavior = FillBehavior.Stop

@@ -194,7 +194,7 @@ internal sealed partial class YTMusicSettingsView : Window
         apiLabel.Text = T("Pear Desktop API address", "Dirección API de Pear Desktop");
         apiHint.Text = T("Use Pear Desktop's local API Server address. 127.0.0.1 identifies this computer; 26538 is Pear Desktop's default port.", "Usa la dirección local del servidor API de Pear Desktop. 127.0.0.1 identifica este equipo; 26538 es el puerto predeterminado de Pear Desktop.");
         connect.Content = ConsoleIcon("\uE71B", true);
-        SetResetTip(connect, T("Connect", "Conectar")); SetResetTip(resetConnection, T("Reset connection", "Restablecer conexión"));
+        SetButtonTip(connect, T("Connect", "Conectar")); SetButtonTip(resetConnection, T("Reset connection", "Restablecer conexión"));
         // The language list is rebuilt so its labels appear in the current language. Its selection
         // is restored inside changingLanguage.
         changingLanguage = true;

@@ -219,12 +219,12 @@ namespace MelvaVio.YTMusic {
                 // absent from both dictionaries throws KeyNotFoundException here. A repeated key
                 // overwrites the earlier input and label entries, leaving only the last card
                 // reachable through the dictionaries.
-                string current; messageInputs[key]=ResponseCard(parent,model.Messages.TryGetValue(key,out current)?current:defaults.Messages[key],out TextBlock lbl,d=>d.Messages[key],variables); messageLabels[key]=lbl;
+                string current; messageInputs[key]=ResponseCard(parent,model.Messages.TryGetValue(key,out current)?current:defaults.Messages[key],out TextBlock label,d=>d.Messages[key],variables); messageLabels[key]=label;
             }
         }
         static Button ResetIconButton(){ Button b=ConsoleButton(false,true); b.Width=38; b.Content=ConsoleIcon("\uE7A7",true);return b; }
         static ToolTip MouseTip(string text){ ToolTip tip=DarkToolTip(); tip.Content=text;tip.Placement=System.Windows.Controls.Primitives.PlacementMode.Mouse;return tip; }
-        static void SetResetTip(Button button,string label){ ToolTip tip=DarkToolTip(); tip.Content=label;button.ToolTip=tip;AutomationProperties.SetName(button,label); }
+        static void SetButtonTip(Button button,string label){ ToolTip tip=DarkToolTip(); tip.Content=label;button.ToolTip=tip;AutomationProperties.SetName(button,label); }
         TextBox ResponseCard(Panel parent,string value,out TextBlock label,Func<YTMusicSettingsModel,string> standard,string variables){
             StackPanel content=new StackPanel(); label=Ui.Text("",14,Ui.Foreground,FontWeights.SemiBold); content.Children.Add(label);
             DockPanel row=new DockPanel{Margin=new Thickness(0,16,22,0),HorizontalAlignment=HorizontalAlignment.Stretch};
@@ -240,15 +240,15 @@ namespace MelvaVio.YTMusic {
             // Runs on every language change. A box holding the English, Spanish or Portuguese
             // default is swapped to the default for the active language; any other text is a
             // streamer's edit and is left alone.
-            Action update=()=>{ string c=box.Text; bool unchanged=c==english || c==spanishDefault || c==portugueseDefault;
+            Action update=()=>{ string text=box.Text; bool unchanged=text==english || text==spanishDefault || text==portugueseDefault;
                 // Older built-in defaults are also treated as untouched text: a "-" default or the
                 // "Now playing %song%, requested" default also accepts the short "Now playing:
                 // %song%" form in either language, so those fields follow a language switch.
-                if(english=="-" || english.StartsWith("Now playing %song%, requested")) unchanged |= c=="Now playing: %song%" || c=="Ahora suena: %song%";
+                if(english=="-" || english.StartsWith("Now playing %song%, requested")) unchanged |= text=="Now playing: %song%" || text=="Ahora suena: %song%";
                 // The former per-person queue-limit wording counts as an unmodified default too,
                 // so it is replaced by the current default on the next language change instead of
                 // being kept as custom text.
-                if(english.StartsWith("%user%, you already have")) unchanged |= c=="Queue limit reached (%limit% per person)." || c=="Límite de solicitudes alcanzado (%limit% por persona).";
+                if(english.StartsWith("%user%, you already have")) unchanged |= text=="Queue limit reached (%limit% per person)." || text=="Límite de solicitudes alcanzado (%limit% por persona).";
                 if(unchanged) box.Text=standard(YTMusicSettingsModel.Defaults(LanguageCode)); }; generalTranslations.Add(update);
             // Reset always uses the current language's default, not the language the text was last
             // shown in.
@@ -257,9 +257,9 @@ namespace MelvaVio.YTMusic {
             // An empty variable list shows "Plain text"; otherwise "%a% %b%" is displayed as "%a%,
             // %b%".
             generalTranslations.Add(()=>{ hint.Text=variables.Length==0?T("Plain text","Texto libre"):T("Available variables: ","Variables disponibles: ")+variables.Replace(" ",", ");
-                SetResetTip(resetField,T("Restore this response","Restablecer esta respuesta")); });
+                SetButtonTip(resetField,T("Restore this response","Restablecer esta respuesta")); });
             hint.Margin=new Thickness(0,16,0,0); content.Children.Add(hint);
-            Border crow=ConsoleRow(content);crow.Padding=new Thickness(16,16,0,16);parent.Children.Add(crow);return box;
+            Border card=ConsoleRow(content);card.Padding=new Thickness(16,16,0,16);parent.Children.Add(card);return box;
         }
     }
 }
