@@ -355,8 +355,7 @@ namespace MelvaVio.YTMusic
             supported.Click += (sender, arguments) => CompatibilityNotice(
                 T("Supported Pear versions", "Versiones Compatibles de Pear"), null, null, null, null);
             // Each step adds a guide and its numbered label to the panel.
-            Action<string, string> step = section.AddStep;
-            step("1. Check compatibility", "1. Comprueba la compatibilidad");
+            section.AddStep("1. Check compatibility", "1. Comprueba la compatibilidad");
             status.Margin = new Thickness(0, 6, 0, 7); panel.Children.Add(status);
             foreach (Button button in new Button[] { action, supported, choose, openPearFolder }) {
                 button.HorizontalAlignment = System.Windows.HorizontalAlignment.Left; button.Height = 40; button.FontSize = 15;
@@ -365,7 +364,7 @@ namespace MelvaVio.YTMusic
             supportedButtons.Children.Add(action); supportedButtons.Children.Add(supported);
             panel.Children.Add(supportedButtons);
             customIntro.Margin = new Thickness(0, 12, 0, 0);
-            step("2. Only if the installation path is incorrect", "2. Solo si la ubicación de Pear es incorrecta");
+            section.AddStep("2. Only if the installation path is incorrect", "2. Solo si la ubicación de Pear es incorrecta");
             panel.Children.Add(customIntro); panel.Children.Add(choose); panel.Children.Add(Guide());
             panel.Children.Add(locationIntro); panel.Children.Add(openPearFolder);
             // Every panel child gets a 12 px top gap except setupIntro, and then the two status
